@@ -192,21 +192,21 @@ namespace Velnetia.Rules
         {
             if (sType.ToLower().CompareTo("var") == 0)
             {
-                return Action.ActionType.VAR;
+                return Action.ActionType.Var;
             }
             else if (sType.ToLower().CompareTo("makevar") == 0)
             {
-                return Action.ActionType.MAKEVAR;
+                return Action.ActionType.MakeVar;
             }
             else if (sType.ToLower().CompareTo("run") == 0)
             {
-                return Action.ActionType.RUN;
+                return Action.ActionType.Run;
             }
             else if (sType.ToLower().CompareTo("stop") == 0)
             {
-                return Action.ActionType.STOP;
+                return Action.ActionType.Stop;
             }
-            return Action.ActionType.NONE;
+            return Action.ActionType.None;
             
         }
 

@@ -111,19 +111,19 @@ namespace Velnetia.Rules
 
                 //attr for the type of action this is
                 XmlAttribute oAttrType = m_oXmlDoc.CreateAttribute("type");
-                if (oAction.TypeAction == Action.ActionType.RUN)
+                if (oAction.TypeAction == Action.ActionType.Run)
                 {
                     oAttrType.Value = "run";
                 }
-                else if (oAction.TypeAction == Action.ActionType.VAR)
+                else if (oAction.TypeAction == Action.ActionType.Var)
                 {
                     oAttrType.Value = "var";
                 }
-                else if (oAction.TypeAction == Action.ActionType.MAKEVAR)
+                else if (oAction.TypeAction == Action.ActionType.MakeVar)
                 {
                     oAttrType.Value = "makeVar";
                 }
-                else if(oAction.TypeAction== Action.ActionType.STOP)
+                else if(oAction.TypeAction== Action.ActionType.Stop)
                 {
                     oAttrType.Value = "stop";
                 }

@@ -1,4 +1,4 @@
-namespace RulesProcessingEngine
+namespace Velnetia.Rules
 {
 	public interface IVariableObject
 	{

@@ -3,7 +3,7 @@ using System.Threading;
 using System.Collections;
 using System.Runtime.InteropServices;
 
-namespace RulesProcessingEngine
+namespace Velnetia.Rules
 {
 	[ComVisibleAttribute(true)]
 	public class VariableEngine: System.Collections.CollectionBase

@@ -20,6 +20,9 @@ namespace Velnetia.Rules
 		public event VariableAddedDelegate VariableAdded;
 		static private System.Threading.ReaderWriterLock m_oRWLock = new System.Threading.ReaderWriterLock();
 		private int m_iTimeout = 1000; //Milliseconds
+		/// <summary>Authorization code that the LicenseFileProvider falls back on when
+		/// the registry holds no key.</summary>
+		public static string m_sAuthCode = "";
 		//Signals to the rule collection that if a rule is added it should be evaluated
 		//for inferring.
 		private bool m_bUseInferencing = false;
@@ -375,7 +378,7 @@ namespace Velnetia.Rules
 		/// <param name="oRule"></param>
 		private void AddInference(RuleObject oRule)
 		{
-			if(oRule.UseInferencing)
+			if(oRule.UseInferencing || m_bUseInferencing)
 			{
 				// Build tokens from expression to get each var id
 				string[] aTokens = GetVarIDs(oRule.Expression);
@@ -401,7 +404,7 @@ namespace Velnetia.Rules
 					RuleObject oSubrule = oRule.GetSubRule(i);
 					AddInference(oSubrule);
 				} //End of sub rule loop
-			} //End of if use inferencing is true			
+			} //End of if the rule or the engine uses inferencing			
 		} //End of AddInference(RuleObject) method
 
 		/// <summary>Adds the requested Inference if it does not already exist,
@@ -514,7 +517,13 @@ namespace Velnetia.Rules
 		/// <see cref="Trigger"/>
 		public Trigger GetTrigger(string sTriggerID)
 		{
-			return m_oTriggers[sTriggerID];
+			//The collection is keyed by variable ID, so look for the trigger ID itself.
+			for (int i = 0; i < m_oTriggers.Count; i++)
+			{
+				if(m_oTriggers[i].ID.CompareTo(sTriggerID) == 0)
+					return m_oTriggers[i];
+			}
+			return null;
 		} //End of GetTrigger(string) method
 		
 		/// <summary>Get the number of Trigger Objects in the internal collection.
@@ -759,8 +768,14 @@ namespace Velnetia.Rules
 			{
 				//First check if theres anything in the list
 				if(List.Count <= 0) throw new RuleNotFoundException(strTarget);
-				//See if there is only one item.  No need to do anything special.
-				if(List.Count == 1) return (RuleObject) List[0];
+				//See if there is only one item and whether it is the one wanted.
+				if(List.Count == 1)
+				{
+					RuleObject oOnly = (RuleObject) List[0];
+					if(oOnly.CompareTo(strTarget) == 0)
+						return oOnly;
+					throw new RuleNotFoundException(strTarget);
+				}
 				//Do a binary search of the list
 				RuleObject oIndexNext = new RuleObject();
 				RuleObject o = new RuleObject();

@@ -1,8 +1,8 @@
 /*
  * Keeps Trigger instances ordered by Trigger.CompareTo, which compares VariableID without regard
  * to case, so that Find and FindIndexOf can binary-search with a string key. Add searches with the
- * new trigger's ID, overwrites the slot FindIndexOf reports, and otherwise inserts at the fence
- * position. Insert and the setters write without reordering, and ReSort re-adds everything through
+ * new trigger's VariableID, overwrites the slot FindIndexOf reports, and otherwise inserts at the
+ * fence position. Insert and the setters write without reordering, and ReSort re-adds everything through
  * Add. A miss here returns null or -1 rather than throwing. All instances share one static
  * ReaderWriterLock, while each instance carries its own timeout.
  */
@@ -68,12 +68,12 @@ namespace Velnetia.Rules
 			m_oRWLock.AcquireWriterLock(m_iTimeout);
 			try
 			{
-				// An existing trigger with the same ID is replaced.
-				int iIdx = this.FindIndexOf(oTrigger.ID);
+				// An existing trigger on the same variable is replaced.
+				int iIdx = this.FindIndexOf(oTrigger.VariableID);
 				if(iIdx < 0)
 				{
 					Trigger oTestObject = new Trigger();
-					// Fence search over the elements' CompareTo against oTrigger.ID; on exit
+					// Fence search over the elements' CompareTo against oTrigger.VariableID; on exit
 					// iRightFence is the first element not below it. Example with Count 2, element
 					// 0 below and element 1 above: the fences start at -1 and 2, mid 0 moves left
 					// to 0, mid 1 moves right to 1, so the trigger lands at index 1.
@@ -89,7 +89,7 @@ namespace Velnetia.Rules
 						oTestObject = (Trigger)this.List[iMid];
 
 						// Comparisons either move the left or the right fence.
-						if(oTestObject.CompareTo(oTrigger.ID) < 0)
+						if(oTestObject.CompareTo(oTrigger.VariableID) < 0)
 							iLeftFence = iMid;
 						else
 							iRightFence = iMid;
