@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Data;
-using System.Xml;
 using Velnetia.Rules;
 using Xunit;
 
