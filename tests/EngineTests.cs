@@ -58,6 +58,8 @@ namespace Velnetia.Rules.Tests
 			Exception oGet = Assert.Throws(typeof(VariableNotFoundException), delegate { oEngine.GetVariable("Nope"); });
 			Assert.Equal("Variable with ID \"Nope\" is not found", oGet.Message);
 			Assert.Throws(typeof(VariableNotFoundException), delegate { oEngine.SetVariableValue("Nope.attr", 1); });
+			oEngine.SetVariableValue("Name.Text", "Cy");
+			Assert.Equal("Cy", oEngine.GetVariable("Name").StringValue);
 		}
 
 		[Fact]
@@ -85,6 +87,9 @@ namespace Velnetia.Rules.Tests
 			Assert.Throws(typeof(RuleNotFoundException), delegate { oEngine.GetRule(null, "A.Other"); });
 			Assert.Throws(typeof(RuleNotFoundException), delegate { oEngine.GetRule(null, "x.Sub"); });
 
+			RuleObject[] aRules = new RuleObject[3];
+			oEngine.CopyTo(aRules, 0);
+			Assert.Same(oB, aRules[1]);
 			oEngine.Remove(oB);
 			Assert.Equal(-1, oEngine.FindIndexOf("b"));
 			oEngine.Insert(0, new RuleObject("z", ""));
@@ -148,7 +153,7 @@ namespace Velnetia.Rules.Tests
 			oEngine.RunRule("Off");
 
 			Assert.Equal("5", oEngine.GetVariable("Rate").StringValue);
-			Assert.Equal("Level", oEngine.GetVariable("Copy").StringValue);
+			Assert.Equal("Gold", oEngine.GetVariable("Copy").StringValue);
 			Assert.Equal(-1, FindVariable(oEngine, "Made"));
 		}
 

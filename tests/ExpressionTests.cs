@@ -47,6 +47,15 @@ namespace Velnetia.Rules.Tests
 			Assert.Equal(sExpected, Resolve(sExpression));
 		}
 
+		[Fact]
+		public void VariableOperatorsTakeTheirOperandsInOrder()
+		{
+			Assert.Equal("5", (10 / new Variable("v", "2")).StringValue);
+			Assert.True(new Variable("f", false) >= false);
+			Assert.True(new Variable("t", true) <= true);
+			Assert.False(new Variable("t", true) <= false);
+		}
+
 		[Theory]
 		[InlineData("Gold", "Gold")]
 		[InlineData("NAME", "Ann")]

@@ -38,6 +38,9 @@ namespace Velnetia.Rules.Tests
 			Assert.Equal("", oEngine.RunExpression("Address.zip").StringValue);
 			oEngine.SetVariableValue("Address.city", "Bergen");
 			Assert.Equal("True", oEngine.RunExpression("Address.city = 'Bergen'").StringValue);
+			oEngine.GetVariable("Address").SetStringValue("city", "Oslo");
+			Assert.Equal("Oslo", oEngine.RunExpression("Address.city").StringValue);
+			Assert.Equal("Main Street 1", oEngine.RunExpression("Address").StringValue);
 		}
 
 		[Fact]
@@ -52,18 +55,28 @@ namespace Velnetia.Rules.Tests
 			Assert.Equal("True", oEngine.RunExpression("ds.T[0]R[2]C[1] > 40").StringValue);
 			oEngine.SetVariableValue("ds.T[Users]R[0]C[age]", 41);
 			Assert.Equal(41, oDataSet.Tables[0].Rows[0]["age"]);
+			Assert.False(oEngine.GetVariable("ds").HasA("T[Users]R[3]C[name]"));
+			Assert.True(oEngine.GetVariable("ds").IsA("DataSet"));
+			Assert.False(oEngine.GetVariable("ds").IsA("DataTable"));
 		}
 
 		[Fact]
 		public void LegacyDatasetObjectsReadAndSetCellsByIndex()
 		{
 			DataSet oDataSet = MakeUsers();
+			oDataSet.Tables[0].TableName = "CarRenters";
 			RulesEngine oEngine = new RulesEngine();
-			oEngine.AddVariable(new Variable("users", new Velnetia.VariableDataset(oDataSet)));
+			Velnetia.VariableDataset oUsers = new Velnetia.VariableDataset(oDataSet);
+			oEngine.AddVariable(new Variable("users", oUsers));
 
 			Assert.Equal("Bob", oEngine.RunExpression("users.T0R1C0").StringValue);
+			Assert.Equal("Cy", oEngine.RunExpression("users.T[CarRenters]R[2]C[name]").StringValue);
 			oEngine.SetVariableValue("users.T0R0C1", 50);
 			Assert.Equal(50, oDataSet.Tables[0].Rows[0]["age"]);
+			oEngine.SetVariableValue("users.T[0]R[1]C[1]", 51);
+			Assert.Equal(51, oDataSet.Tables[0].Rows[1]["age"]);
+			Assert.False(oUsers.HasA("T0R3C0"));
+			Assert.False(oUsers.IsA("DataTable"));
 		}
 
 		[Fact]
@@ -87,6 +100,10 @@ namespace Velnetia.Rules.Tests
 			StateManager.RemoveState("paid,");
 			Assert.False(StateManager.IsState("paid,"));
 			Assert.True(StateManager.IsState("open,"));
+			StateManager.AddState("closed");
+			Assert.True(StateManager.IsState("closed"));
+			StateManager.RemoveState("open");
+			Assert.False(StateManager.IsState("open"));
 		}
 
 		[Fact]

@@ -68,6 +68,23 @@ namespace Velnetia.Rules.Tests
 			oSingle.LoadXmlRule(oDoc.SelectSingleNode("/Rules/Rule[@id='Pricing']"));
 			Assert.Equal(1, oSingle.NewRulesEngine.Count);
 			Assert.Equal(3, oSingle.NewRulesEngine["Pricing"].GetActionCount());
+
+			XmlDocument oBare = new XmlDocument();
+			oBare.LoadXml("<Rules><Rule id='A'><Expression /></Rule><Rule id='B'><Expression /><Actions /></Rule></Rules>");
+			VelnetiaReader oBareReader = new VelnetiaReader();
+			oBareReader.LoadEngineByXmlDoc(oBare);
+			Assert.Equal(2, oBareReader.NewRulesEngine.Count);
+		}
+
+		[Fact]
+		public void ReaderThrowsWhenTheFileOrARuleCannotBeLoaded()
+		{
+			string sMissing = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+			Assert.Throws(typeof(FileNotFoundException), delegate { new VelnetiaReader(sMissing); });
+
+			XmlDocument oDoc = new XmlDocument();
+			oDoc.LoadXml("<Rules><Rule><Expression /></Rule><Rule id='B'><Expression /></Rule></Rules>");
+			Assert.Throws(typeof(NullReferenceException), delegate { new VelnetiaReader().LoadEngineByXmlDoc(oDoc); });
 		}
 
 		[Fact]
@@ -112,6 +129,8 @@ namespace Velnetia.Rules.Tests
 				Assert.Equal(oExpected[i].TypeAction, oActual[i].TypeAction);
 				Assert.Equal(oExpected[i].TargetVariable.StringValue, oActual[i].TargetVariable.StringValue);
 				Assert.Equal(oExpected[i].AssignVariable.StringValue, oActual[i].AssignVariable.StringValue);
+				Assert.Equal(oExpected[i].AssignVariable.VarType, oActual[i].AssignVariable.VarType);
+				Assert.Equal(oExpected[i].AssignVariable.HasA("city"), oActual[i].AssignVariable.HasA("city"));
 			}
 			Assert.Equal(oExpected.GetSubRuleCount(), oActual.GetSubRuleCount());
 			for (int i = 0; i < oExpected.GetSubRuleCount(); i++)

@@ -39,6 +39,7 @@ namespace Velnetia.Rules
             catch (Exception e)
             {
                 Console.WriteLine(e.Message + "\n" + e.StackTrace);
+                throw;
             }
         }
 
@@ -72,6 +73,7 @@ namespace Velnetia.Rules
             catch (Exception e)
             {
                 Console.WriteLine(e.Message + "\n" + e.StackTrace);
+                throw;
             }
         }
 
@@ -124,23 +126,29 @@ namespace Velnetia.Rules
 
 
                 XmlNode oNodeActions = oXmlRule.SelectSingleNode("Actions", m_oNSMgr);
-                XmlNodeList oNodeActionList = oNodeActions.SelectNodes("./Action", m_oNSMgr);
-                for (int i = 0; i < oNodeActionList.Count; i++)
+                if (oNodeActions != null)
                 {
-                    XmlNode oActionNode = oNodeActionList[i];
-                    Action oAction = MakeAction(oActionNode); 
-                    oRule.AddAction(oAction);
+                    XmlNodeList oNodeActionList = oNodeActions.SelectNodes("./Action", m_oNSMgr);
+                    for (int i = 0; i < oNodeActionList.Count; i++)
+                    {
+                        XmlNode oActionNode = oNodeActionList[i];
+                        Action oAction = MakeAction(oActionNode); 
+                        oRule.AddAction(oAction);
+                    }
                 }
 
                 // if there are any sub rules...
 
                 XmlNode oNodeSubRules = oXmlRule.SelectSingleNode("SubRules", m_oNSMgr);
-                XmlNodeList oNodeSubRulesList = oNodeSubRules.SelectNodes("./Rule", m_oNSMgr);
-
-                for (int i = 0; i < oNodeSubRulesList.Count; i++)
+                if (oNodeSubRules != null)
                 {
-                    XmlNode oXmlSubRule = oNodeSubRulesList[i];
-                    LoadXMLRule(oRule, oXmlSubRule);
+                    XmlNodeList oNodeSubRulesList = oNodeSubRules.SelectNodes("./Rule", m_oNSMgr);
+
+                    for (int i = 0; i < oNodeSubRulesList.Count; i++)
+                    {
+                        XmlNode oXmlSubRule = oNodeSubRulesList[i];
+                        LoadXMLRule(oRule, oXmlSubRule);
+                    }
                 }
 
                 if (oParentRule != null)

@@ -137,7 +137,19 @@ namespace Velnetia.Rules
 
                 //the node for the Assignment
                 XmlNode oNodeAssign = m_oXmlDoc.CreateNode(XmlNodeType.Element, "Assign", "");
-                oNodeAssign.InnerText = oAction.AssignVariable.StringValue;
+                if (oAction.AssignVariable.ObjectValue is XMLNodeWrapper)
+                {
+                    //an object assignment keeps its type and its XML
+                    XmlAttribute oAttrAssignType = m_oXmlDoc.CreateAttribute("type");
+                    oAttrAssignType.Value = "object";
+                    oNodeAssign.Attributes.Append(oAttrAssignType);
+                    XMLNodeWrapper oWrapper = (XMLNodeWrapper) oAction.AssignVariable.ObjectValue;
+                    oNodeAssign.AppendChild(m_oXmlDoc.ImportNode(oWrapper.Node, true));
+                }
+                else
+                {
+                    oNodeAssign.InnerText = oAction.AssignVariable.StringValue;
+                }
                 oNodeAction.AppendChild(oNodeAssign);
 
                 oNodeActions.AppendChild(oNodeAction);

@@ -60,6 +60,17 @@ namespace Velnetia.Rules
             m_oXmlNode.InnerText = sValue;
         }
 
+        /// <summary>
+        /// The wrapped XmlNode.
+        /// </summary>
+        public XmlNode Node
+        {
+            get
+            {
+                return m_oXmlNode;
+            }
+        }
+
         public Variable.VariableType VarType
         {
             

@@ -26,7 +26,7 @@ namespace Velnetia
             if( sName.CompareTo( "DataSet" ) == 0 )
             { return true; }
             else
-            { return true; }
+            { return false; }
         }
         /// <summary>
         /// Determines whether or not the specified table, row and column exist
@@ -36,13 +36,16 @@ namespace Velnetia
         /// <returns>True if the table, row and column exist.</returns>
         public bool HasA( string sAttribute )
         {
-            char[] sbNameSplits = new char[] { 'T','R','C' };
-            string[] sNameSplits = sAttribute.Split( sbNameSplits );
-            if (_DataSet.Tables[int.Parse(sNameSplits[1])] != null)
+            string[] sNameSplits = SplitLocation( sAttribute );
+            VariableDataset.DataSetLocation dsLoc = new DataSetLocation( sNameSplits[1], sNameSplits[2], sNameSplits[3] );
+            DataTable dataTable = null;
+            if( dsLoc.TableNamed ) dataTable = _DataSet.Tables[dsLoc.TableName];
+            else if( dsLoc.TableIndex < _DataSet.Tables.Count ) dataTable = _DataSet.Tables[dsLoc.TableIndex];
+            if (dataTable != null)
             {
-                if (_DataSet.Tables[int.Parse(sNameSplits[1])].Rows[int.Parse(sNameSplits[2])] != null)
+                if (dsLoc.RowIndexed && dsLoc.RowIndex < dataTable.Rows.Count)
                 {
-                    if( _DataSet.Tables[int.Parse( sNameSplits[1] )].Columns[int.Parse( sNameSplits[3] )] != null )
+                    if( dsLoc.ColumnIndexed ? dsLoc.ColumnIndex < dataTable.Columns.Count : dataTable.Columns.Contains( dsLoc.ColumnName ) )
                     {
                         return true;
                     }
@@ -60,8 +63,7 @@ namespace Velnetia
         public object GetAttribute( string sAttributeName )
         {
             // split by attribute name by TRC
-            char[] sbNameSplits = new char[] { 'T', 'R', 'C' };
-            string[] sNameSplits = sAttributeName.Split( sbNameSplits );
+            string[] sNameSplits = SplitLocation( sAttributeName );
 
             VariableDataset.DataSetLocation dsLoc = new DataSetLocation( sNameSplits[1], sNameSplits[2], sNameSplits[3] );
 
@@ -69,16 +71,17 @@ namespace Velnetia
             DataTable dataTable = null;
             if( dsLoc.TableNamed )
             { dataTable = _DataSet.Tables[dsLoc.TableName]; }
-            else                          
+            else if( dsLoc.TableIndex < _DataSet.Tables.Count )
             { dataTable = _DataSet.Tables[dsLoc.TableIndex]; }
 
             if( dataTable != null )
             {
-                DataRow dataRow = dataTable.Rows[dsLoc.RowIndex];
+                DataRow dataRow = null;
+                if( dsLoc.RowIndexed && dsLoc.RowIndex < dataTable.Rows.Count ) dataRow = dataTable.Rows[dsLoc.RowIndex];
                 if( dataRow != null )
                 {
                     DataColumn dataCol = null;
-                    if( dsLoc.ColumnIndexed ) dataCol = dataTable.Columns[dsLoc.ColumnIndex];
+                    if( dsLoc.ColumnIndexed ) dataCol = dsLoc.ColumnIndex < dataTable.Columns.Count ? dataTable.Columns[dsLoc.ColumnIndex] : null;
                     else dataCol = dataTable.Columns[dsLoc.ColumnName];
                     if( dataCol != null )
                     {
@@ -102,8 +105,7 @@ namespace Velnetia
         public void SetAttribute( string sAttributeName, object oObject )
         {
             // split by attribute name by TRC
-            char[] sbNameSplits = new char[] { 'T', 'R', 'C' };
-            string[] sNameSplits = sAttributeName.Split( sbNameSplits );
+            string[] sNameSplits = SplitLocation( sAttributeName );
 
             VariableDataset.DataSetLocation dsLoc = new DataSetLocation( sNameSplits[1], sNameSplits[2], sNameSplits[3] );
 
@@ -137,11 +139,22 @@ namespace Velnetia
             return "";
         }
 
+        /// <summary>
+        /// Splits an address of form T[table]R[row]C[column] at its markers, so that a name may
+        /// hold the letters T, R and C; an address without brackets, such as T0R1C2, splits at
+        /// those letters.
+        /// </summary>
+        private static string[] SplitLocation( string sAddress )
+        {
+            if( sAddress.IndexOf( '[' ) >= 0 )
+                return sAddress.Split( new string[] { "T[", "]R[", "]C[" }, StringSplitOptions.None );
+            return sAddress.Split( new char[] { 'T', 'R', 'C' } );
+        }
+
         public void SetStringValue( string sValue )
         {
             // split by attribute name by TRC
-            char[] sbNameSplits = new char[] { 'T', 'R', 'C' };
-            string[] sNameSplits = sValue.Split( sbNameSplits );
+            string[] sNameSplits = SplitLocation( sValue );
 
             VariableDataset.DataSetLocation dsLoc = new DataSetLocation( sNameSplits[1], sNameSplits[2], sNameSplits[3] );
 

@@ -109,22 +109,22 @@ namespace RulesProcessingEngine
 				}
 				else
 				{
+					m_oVarEngine.Add( oVar );
+
 					if ( VariableAdded != null )
 					{
 						VariableAdded( oVar );	
 					}
-
-					m_oVarEngine.Add( oVar );
 				}
 			}
 			else
 			{
+				m_oVarEngine.Add( oVar );
+
 				if ( VariableAdded != null )
 				{
 					VariableAdded( oVar );	
 				}
-
-				m_oVarEngine.Add( oVar );
 			}
 		}
 		
@@ -177,7 +177,7 @@ namespace RulesProcessingEngine
 			}
 
 			string sactualID = m_oVarEngine[sTemp].ID;
-			m_oVarEngine[sID] = new Variable( sactualID, "" + oValue );
+			m_oVarEngine[sTemp] = new Variable( sactualID, "" + oValue );
 		
 			if( this.VariableChanged != null ) 
 			{
@@ -300,7 +300,8 @@ namespace RulesProcessingEngine
 							}
 							else
 							{	
-								Variable oVarM = new Variable(  oAction.ID,  oAction.AssignVariable.StringValue );
+								m_oExprMachine.Resolve( oAction.AssignVariable.StringValue, m_oVarEngine );
+								Variable oVarM = new Variable(  oAction.ID,  m_oExprMachine.StringResult );
 								if ( this.VariableAdded != null )
 								{
 									this.VariableAdded( oVarM );	
@@ -468,7 +469,7 @@ namespace RulesProcessingEngine
 		}
 
 
-		public void CopyTo( Variable[] array, int index )
+		public void CopyTo( RuleObject[] array, int index )
 		{	
 			m_oRWLock.AcquireWriterLock( m_iTimeout );
 			try

@@ -16,9 +16,9 @@ namespace RulesProcessingEngine
 		public static void AddState( string strState )
 		{
 			char[] delimiterChars = {','};		
-			string[] strAddingStates = strState.Split( delimiterChars );
+			string[] strAddingStates = strState.Split( delimiterChars, StringSplitOptions.RemoveEmptyEntries );
 
-			for ( int i=0; i < strAddingStates.Length-1; i++ )
+			for ( int i=0; i < strAddingStates.Length; i++ )
 			{
 				if ( !states.Contains( strAddingStates[i] ) )
 				{
@@ -34,9 +34,9 @@ namespace RulesProcessingEngine
 			bool found	= false;
 
 			char[] delimiterChars 	 = {','};
-			string[] strRemovingStates = strState.Split( delimiterChars );
+			string[] strRemovingStates = strState.Split( delimiterChars, StringSplitOptions.RemoveEmptyEntries );
 
-			for ( int j=0; j < strRemovingStates.Length-1; j++ )
+			for ( int j=0; j < strRemovingStates.Length; j++ )
 			{
 				string RemoveState = strRemovingStates[j];
 				found = false;

@@ -48,7 +48,7 @@ namespace RulesProcessingEngine
 		{
 			m_sId = sID;
 			m_sValue = "" + dValue;
-			m_bBool = dValue >= 0;
+			m_bBool = dValue > 0;
 			m_oVartype = VariableType.DOUBLE;
 			m_oDateTime = DateTime.Now;
 		}
@@ -113,12 +113,12 @@ namespace RulesProcessingEngine
 			try
 			{
 				string sTemp = m_sValue.ToLower();
-				if( sTemp.CompareTo("true") == 0 ) return true;
-				if( sTemp.CompareTo("false") == 0 ) return true;
-				if( sTemp.CompareTo("yes") == 0 ) return true;
-				if( sTemp.CompareTo("no") == 0 ) return true;
-				if( sTemp.CompareTo("1") == 0 ) return true;
-				if( sTemp.CompareTo("0") == 0 ) return true;
+				if( sTemp.CompareTo("true") == 0 ) { m_bBool = true; return true; }
+				if( sTemp.CompareTo("false") == 0 ) { m_bBool = false; return true; }
+				if( sTemp.CompareTo("yes") == 0 ) { m_bBool = true; return true; }
+				if( sTemp.CompareTo("no") == 0 ) { m_bBool = false; return true; }
+				if( sTemp.CompareTo("1") == 0 ) { m_bBool = true; return true; }
+				if( sTemp.CompareTo("0") == 0 ) { m_bBool = false; return true; }
 				return false;
 			}
 			catch( Exception )
@@ -176,7 +176,7 @@ namespace RulesProcessingEngine
 			Variable oVariable = new Variable();
 			oVariable.ID = oVar.ID;
 			if( oVar.VarType == VariableType.DOUBLE )
-				oVariable.StringValue = "" + (oVar.DoubleValue/D);
+				oVariable.StringValue = "" + (D/oVar.DoubleValue);
 			else if( oVar.VarType == VariableType.BOOL )
 				oVariable.StringValue = "" + oVar.IntValue;
 			else if( oVar.VarType == VariableType.TEXT )
@@ -273,7 +273,7 @@ namespace RulesProcessingEngine
 			if( oObj is bool )
 			{
 				bool bTemp = (bool) oObj;
-				if( oVarOne.BoolValue ) return true;
+				if( oVarOne.BoolValue || !bTemp ) return true;
 				else return false;
 			}
 			else if( oObj is float )
@@ -314,7 +314,7 @@ namespace RulesProcessingEngine
 			if( oObj is bool )
 			{
 				bool bTemp = (bool) oObj;
-				if( oVarOne.BoolValue == false && bTemp == true ) return true;
+				if( oVarOne.BoolValue == false || bTemp == true ) return true;
 				else return false;
 			}
 			else if( oObj is float )
@@ -412,7 +412,7 @@ namespace RulesProcessingEngine
 		{
 			if( m_oVariableObject == null ) return;
 			IVariableObject oObj = (IVariableObject) m_oVariableObject;
-			oObj.SetStringValue( sValue );
+			oObj.SetAttribute( sAttribute, sValue );
 		}
 
 		public string ID 
@@ -462,6 +462,7 @@ namespace RulesProcessingEngine
 		{
 			try
 			{
+				if( m_oVartype == VariableType.BOOL ) return m_bBool ? 1 : 0;
 				return Int32.Parse(m_sValue);
 			}
 			catch( Exception )

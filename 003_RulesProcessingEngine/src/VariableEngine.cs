@@ -283,11 +283,19 @@ namespace Velnetia.Rules
 			get { return Find( sID ); }
 			set 
 			{
-				int iIndex = FindIndexOf( sID );
-				if( iIndex >= 0 ) 
+				m_oRWLock.AcquireWriterLock(m_iTimeout);
+				try
 				{
-					this.List[ iIndex ] = value;
-					if( VariableChanged != null ) VariableChanged( (Variable) this.List[iIndex] );
+					int iIndex = FindIndexOf( sID );
+					if( iIndex >= 0 ) 
+					{
+						this.List[ iIndex ] = value;
+						if( VariableChanged != null ) VariableChanged( (Variable) this.List[iIndex] );
+					}
+				}
+				finally 
+				{
+					m_oRWLock.ReleaseWriterLock();
 				}
 			}
 		}

@@ -4,9 +4,8 @@
  * element into a RuleObject holding its expression text. It attaches Action objects built from the
  * rule's Actions child, then recursively loads the SubRules children into that rule before the
  * rule itself is attached. Top-level rules go straight into the engine, which callers read back
- * through NewRulesEngine. Both load methods catch every exception and print it to the console, so
- * a bad node stops the remaining rules from loading while the rules already added stay in the
- * engine.
+ * through NewRulesEngine. Both load methods print any exception to the console and throw it on,
+ * so a bad node stops the remaining rules from loading and the caller is told.
  */
 using System;
 using System.Xml;
@@ -60,8 +59,7 @@ namespace RulesProcessingEngine
       {
         m_oRulesEngine = new RulesEngine();
       }
-      // Loading runs inside the constructor, so if the file fails to load, the reader's engine
-      // holds only the rules added before the failure.
+      // Loading runs inside the constructor, so if the file fails to load, the constructor throws.
       this.LoadEngineByFileName(sFilename);
     }
 
@@ -94,9 +92,9 @@ namespace RulesProcessingEngine
       }
       catch(Exception e)
       {
-        // Failures are only printed, so the caller receives no exception and no result telling it
-        // that loading stopped.
+        // Failures are printed and thrown on to the caller.
         Console.WriteLine(e.Message + "\n" + e.StackTrace);
+        throw;
       }
     }
 
@@ -126,6 +124,7 @@ namespace RulesProcessingEngine
       catch(Exception e)
       {
         Console.WriteLine(e.Message + "\n" + e.StackTrace);
+        throw;
       }
     }
 
@@ -147,7 +146,7 @@ namespace RulesProcessingEngine
     private void LoadXMLRule(RuleObject oParentRule, XmlNode oXmlRule)
     {
       // If the id attribute is absent, GetNamedItem returns null and this line throws, which ends
-      // the whole load at the caller's catch.
+      // the whole load and reaches the caller.
       string sId = oXmlRule.Attributes.GetNamedItem("id").Value;
       XmlNode oXmlExpression = oXmlRule.SelectSingleNode("Expression", m_oNSMgr);
 

@@ -308,7 +308,7 @@ namespace Velnetia.Rules
 				return oLeft - oRight;
 			if(sOp == "*")
 				return oLeft * oRight;
-			return oRight.DoubleValue / oLeft;
+			return oLeft.DoubleValue / oRight;
 		}
 
 		/// <summary>Compares numbers by value, two dates by date, two booleans by value and

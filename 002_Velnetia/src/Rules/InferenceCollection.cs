@@ -188,12 +188,20 @@ namespace Velnetia.Rules
 		/// <summary>Reorders the items in the list.</summary>
 		public void ReSort()
 		{
-			//First copy out all items
-			ArrayList oRuleList = new ArrayList(List);
-			//Clear the list
-			List.Clear();
-			//Add everything back.
-			AddAll(oRuleList);
+			m_oRWLock.AcquireWriterLock(m_iTimeout);
+			try
+			{
+				//First copy out all items
+				ArrayList oRuleList = new ArrayList(List);
+				//Clear the list
+				List.Clear();
+				//Add everything back.
+				AddAll(oRuleList);
+			}
+			finally
+			{
+				m_oRWLock.ReleaseWriterLock();
+			}
 		} //End of ReSort() method
 		
 		/// <summary>Allows you to reference an Inference by its index in the list.
@@ -238,9 +246,17 @@ namespace Velnetia.Rules
 			{
 				//Set will overwrite the Inference found by ID if found.  Will not add
 				//if theres not found
-				int iIndex = FindIndexOf(sID);
-				if(iIndex >= 0)
-					List[iIndex] = value;
+				m_oRWLock.AcquireWriterLock(m_iTimeout);
+				try
+				{
+					int iIndex = FindIndexOf(sID);
+					if(iIndex >= 0)
+						List[iIndex] = value;
+				}
+				finally
+				{
+					m_oRWLock.ReleaseWriterLock();
+				}
 			}
 		}
 		

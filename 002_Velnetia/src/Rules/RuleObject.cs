@@ -145,7 +145,10 @@ namespace Velnetia.Rules
 			{
 				m_oSubRules.RemoveAt(iIndex);
 			}
-			catch{};
+			catch(ArgumentOutOfRangeException)
+			{
+				throw new RuleNotFoundException();
+			}
 		}
 		
 		public int GetSubRuleCount()

@@ -79,11 +79,11 @@ namespace Velnetia.Rules
 		/// <see cref="VariableEngine"/>
 		public void AddVariable(Variable oVar)
 		{		
-			if(VariableAdded != null) VariableAdded(oVar);					
 			if(m_oVarEngine.Contains(oVar))
 				throw new DuplicateVariableException(oVar.ID);				
 			
 			m_oVarEngine.Add(oVar);
+			if(VariableAdded != null) VariableAdded(oVar);					
 			if(oVar is VariableDataset)
 			{
 				VariableDataset oVd = oVar as VariableDataset;
@@ -160,10 +160,10 @@ namespace Velnetia.Rules
 				}
 				string sOldID = m_oVarEngine[sRealID].ID;
 				//Set the value of the Variable
-				m_oVarEngine[sID] = new Variable(sOldID, "" + oValue);
+				m_oVarEngine[sRealID] = new Variable(sOldID, "" + oValue);
 				//Get the reference to what we just set so when the event is issued
 				//its the same as the event being fired from another program instance.
-				Variable tmpVar = m_oVarEngine[sID];
+				Variable tmpVar = m_oVarEngine[sRealID];
 				//Issue the OnVariableChanged Event
 				if(VariableChanged != null && tmpVar != null)
 				{
@@ -344,7 +344,8 @@ namespace Velnetia.Rules
 							else
 							{
 								//A missing variable is created, as for MakeVar.
-								Variable oNewVar = new Variable(oAction.ID, oAction.AssignVariable.StringValue);
+								m_oExprMachine.Resolve(oAction.AssignVariable.StringValue, m_oVarEngine);
+								Variable oNewVar = new Variable(oAction.ID, m_oExprMachine.StringResult);
 								if(VariableAdded != null)
 									VariableAdded(oNewVar);
 								m_oVarEngine.Add(oNewVar);
@@ -682,7 +683,7 @@ namespace Velnetia.Rules
 		/// </summary>
 		/// <param name="array">The destination array to copy the list to.</param>
 		/// <param name="index">The index of the destination array to start copying to.</param>
-		public void CopyTo(Variable[] array, int index)
+		public void CopyTo(RuleObject[] array, int index)
 		{
 			m_oRWLock.AcquireWriterLock(m_iTimeout);
 			try
@@ -693,17 +694,25 @@ namespace Velnetia.Rules
 			{
 				m_oRWLock.ReleaseWriterLock();  
 			}
-		} //End of CopyTo(Variable[], int) method
+		} //End of CopyTo(RuleObject[], int) method
 		
 		/// <summary>Reorders the items in the list.</summary>
 		public void ReSort()
 		{
-			//First copy out all items
-			ArrayList oRuleList = new ArrayList(List);
-			//Clear the list
-			List.Clear();
-			//Add everything back.
-			AddAll(oRuleList);
+			m_oRWLock.AcquireWriterLock(m_iTimeout);
+			try
+			{
+				//First copy out all items
+				ArrayList oRuleList = new ArrayList(List);
+				//Clear the list
+				List.Clear();
+				//Add everything back.
+				AddAll(oRuleList);
+			}
+			finally
+			{
+				m_oRWLock.ReleaseWriterLock();
+			}
 		} //End of ReSort() method
 		
 		/// <summary>Allows you to reference an rule by its index in the list.
@@ -748,9 +757,17 @@ namespace Velnetia.Rules
 			{
 				//Set will overwrite the rule found by ID if found.  Will not add
 				//if theres not found
-				int iIndex = FindIndexOf(sID);
-				if(iIndex >= 0)
-					List[iIndex] = value;
+				m_oRWLock.AcquireWriterLock(m_iTimeout);
+				try
+				{
+					int iIndex = FindIndexOf(sID);
+					if(iIndex >= 0)
+						List[iIndex] = value;
+				}
+				finally
+				{
+					m_oRWLock.ReleaseWriterLock();
+				}
 			}
 		}
 		

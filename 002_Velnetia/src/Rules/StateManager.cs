@@ -14,9 +14,9 @@ namespace Velnetia.Rules
 		public static void AddState(string strState)
 		{
 			char[] delimiters = new char[]{','};
-			String[] aStates = strState.Split(delimiters);
+			String[] aStates = strState.Split(delimiters, StringSplitOptions.RemoveEmptyEntries);
 			
-			for(int i=0; i<aStates.Length-1; i++)
+			for(int i=0; i<aStates.Length; i++)
 			{
 				// Check to see if this state is
 				// already in the stack
@@ -34,9 +34,9 @@ namespace Velnetia.Rules
 			bool isStateFound = false;
 
 			char[] delimiters = new char[]{','};
-			String[] aStates = strState.Split(delimiters);
+			String[] aStates = strState.Split(delimiters, StringSplitOptions.RemoveEmptyEntries);
 			
-			for(int i=0; i<aStates.Length-1; i++)
+			for(int i=0; i<aStates.Length; i++)
 			{
 				String strStateItem = aStates[i];
 				isStateFound = false;

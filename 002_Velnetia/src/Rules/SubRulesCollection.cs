@@ -244,7 +244,7 @@ namespace Velnetia.Rules
 		/// <param name="index">
 		/// The zero-based index in array at which copying begins.
 		/// </param>
-		public void CopyTo(Variable[] array, System.Int32 index)
+		public void CopyTo(RuleObject[] array, System.Int32 index)
 		{
 			m_oRWLock.AcquireWriterLock(m_iTimeout);
 			try
@@ -265,9 +265,17 @@ namespace Velnetia.Rules
 		/// </summary>
 		public void ReSort()
 		{
-			ArrayList objList = new ArrayList(this.List);
-			this.List.Clear();
-			this.AddAll(objList);
+			m_oRWLock.AcquireWriterLock(m_iTimeout);
+			try
+			{
+				ArrayList objList = new ArrayList(this.List);
+				this.List.Clear();
+				this.AddAll(objList);
+			}
+			finally
+			{
+				m_oRWLock.ReleaseWriterLock();
+			}
 		}
 
 
@@ -306,10 +314,18 @@ namespace Velnetia.Rules
 			// without notice, and the new value is not re-sorted even if its own ID differs.
 			set
 			{
-				int indx = FindIndexOf( sID );
-				if ( indx >= 0 )
+				m_oRWLock.AcquireWriterLock(m_iTimeout);
+				try
 				{
-					List[indx] = value;
+					int indx = FindIndexOf( sID );
+					if ( indx >= 0 )
+					{
+						List[indx] = value;
+					}
+				}
+				finally
+				{
+					m_oRWLock.ReleaseWriterLock();
 				}
 			}
 		}

@@ -254,9 +254,17 @@ namespace Velnetia.Rules
 		/// </summary>
 		public void ReSort()
 		{
-			System.Collections.ArrayList objList = new ArrayList(this.List);
-			this.List.Clear();
-			this.AddAll(objList);
+			m_oRWLock.AcquireWriterLock(m_iTimeout);
+			try
+			{
+				System.Collections.ArrayList objList = new ArrayList(this.List);
+				this.List.Clear();
+				this.AddAll(objList);
+			}
+			finally
+			{
+				m_oRWLock.ReleaseWriterLock();
+			}
 		}
 
 		// BEGIN V3.2.2.2
@@ -444,10 +452,18 @@ namespace Velnetia.Rules
 			// written trigger is not re-sorted.
 			set
 			{
-				int indx = FindIndexOf( sID );
-				if ( indx >= 0 )
+				m_oRWLock.AcquireWriterLock(m_iTimeout);
+				try
 				{
-					List[indx] = value;
+					int indx = FindIndexOf( sID );
+					if ( indx >= 0 )
+					{
+						List[indx] = value;
+					}
+				}
+				finally
+				{
+					m_oRWLock.ReleaseWriterLock();
 				}
 			}
 		}

@@ -65,7 +65,7 @@ namespace Velnetia.Rules
 		{
 			m_sId = sID;
 			m_sValue = dValue + "";
-			m_bBool = (dValue >= 0);
+			m_bBool = (dValue > 0);
 			m_oVartype = VariableType.DOUBLE;
 			m_oDateTime = System.DateTime.Now;
 		}
@@ -250,7 +250,7 @@ namespace Velnetia.Rules
 			oVarSnap.ID = oVar.ID;
 
 			if ( oVar.VarType == VariableType.DOUBLE )
-				oVarSnap.StringValue = "" + ( oVar.DoubleValue / D );
+				oVarSnap.StringValue = "" + ( D / oVar.DoubleValue );
 			else if ( oVar.VarType == VariableType.BOOL )
 				oVarSnap.StringValue = "" + oVar.IntValue;
 			else if ( oVar.VarType == VariableType.TEXT )
@@ -383,7 +383,7 @@ namespace Velnetia.Rules
 			if ( oObj is bool )
 			{
 				bool t = (bool) oObj;
-				if ( oVarOne.BoolValue )
+				if ( oVarOne.BoolValue || !t )
 					return true;
 				
 				return false;
@@ -439,7 +439,7 @@ namespace Velnetia.Rules
 			if ( oObj is bool )
 			{
 				bool t = (bool) oObj;
-				if ( !oVarOne.BoolValue && t != false )
+				if ( !oVarOne.BoolValue || t )
 					return true;
 				
 				return false;
@@ -601,7 +601,7 @@ namespace Velnetia.Rules
                 return;
 
             IVariableObject oVarObj = (IVariableObject)m_oVariableObject;
-            oVarObj.SetStringValue(sValue);
+            oVarObj.SetAttribute(sAttribute, sValue);
         }
 
         /// <summary>

@@ -156,7 +156,7 @@ namespace Velnetia.Rules
 			if ( sName.CompareTo( "DataSet" ) == 0 )
 				return true;
 
-			return true;
+			return false;
 		}
 
 		/// <summary>
@@ -280,7 +280,8 @@ namespace Velnetia.Rules
 			if ( oTab != null )
 			{
 				DataRow oRow = null;
-				oRow = oTab.Rows[oLocator.RowIndex];
+				if ( oLocator.RowIndex < oTab.Rows.Count )
+					oRow = oTab.Rows[oLocator.RowIndex];
 				
 				if ( oRow != null )
 				{
