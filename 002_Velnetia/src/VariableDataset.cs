@@ -36,24 +36,8 @@ namespace Velnetia
         /// <returns>True if the table, row and column exist.</returns>
         public bool HasA( string sAttribute )
         {
-            string[] sNameSplits = SplitLocation( sAttribute );
-            VariableDataset.DataSetLocation dsLoc = new DataSetLocation( sNameSplits[1], sNameSplits[2], sNameSplits[3] );
-            DataTable dataTable = null;
-            if( dsLoc.TableNamed ) dataTable = _DataSet.Tables[dsLoc.TableName];
-            else if( dsLoc.TableIndex < _DataSet.Tables.Count ) dataTable = _DataSet.Tables[dsLoc.TableIndex];
-            if (dataTable != null)
-            {
-                if (dsLoc.RowIndexed && dsLoc.RowIndex < dataTable.Rows.Count)
-                {
-                    if( dsLoc.ColumnIndexed ? dsLoc.ColumnIndex < dataTable.Columns.Count : dataTable.Columns.Contains( dsLoc.ColumnName ) )
-                    {
-                        return true;
-                    }
-                    else return false;
-                }
-                else return false;
-            }
-            else return false;
+            // the table, row and column exist when GetAttribute finds the cell
+            return GetAttribute( sAttribute ) != null;
         }
         /// <summary>
         /// Method to support retrieval of attribute for this variable.
