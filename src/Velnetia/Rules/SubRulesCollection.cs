@@ -73,7 +73,6 @@ namespace Velnetia.Rules
 				// Must check for duplicates here... It is enforced in the constructor of the rule object
 				// and takes care of the exception appropriately...
 				int iIdx = this.FindIndexOf(oRule.ID);
-				// BEGIN 3.2.2.2
 				if(iIdx < 0)
 				{
 					RuleObject oTestObject = new RuleObject();
@@ -110,7 +109,6 @@ namespace Velnetia.Rules
 					// If you get here you tried to add a duplicate RuleObject...  
 					throw new DuplicateRuleIDException(oRule.ID);
 				}
-				// END 3.2.2.2
 			}
 			finally
 			{
@@ -330,7 +328,6 @@ namespace Velnetia.Rules
 			}
 		}
 
-		// BEGIN V3.2.2.2
 		/// <summary>
 		/// Provides a fast find for indexable collections (in this case we assume 
 		/// since it is sorted)... It is different from the indexer 'this' and is 
@@ -465,7 +462,6 @@ namespace Velnetia.Rules
 				m_oRWLock.ReleaseReaderLock();
 			}
 		}
-		// END V3.2.2.2
 
 		#endregion
 

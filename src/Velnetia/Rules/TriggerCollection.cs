@@ -267,7 +267,6 @@ namespace Velnetia.Rules
 			}
 		}
 
-		// BEGIN V3.2.2.2
 		/// <summary>
 		/// Provides a fast find for indexable collections (in this case we assume 
 		/// since it is sorted)... It is different from the indexer 'this' and is 
@@ -416,7 +415,6 @@ namespace Velnetia.Rules
 				m_oRWLock.ReleaseReaderLock();
 			}
 		}
-		// END V3.2.2.2
 
 		#endregion
 
