@@ -39,7 +39,7 @@ namespace RulesProcessingEngine
 		{
 			get
 			{
-				return ((Action)(m_oActionList[i]));
+				return (Action)m_oActionList[i];
 			}
 			set
 			{

@@ -368,15 +368,13 @@ namespace RulesProcessingEngine
 			if( obj is Variable )
 			{
 				Variable oTemp = (Variable) obj;
-				int iTemp = String.Compare(m_sId, oTemp.ID, true);
-				return iTemp;
+				return String.Compare(m_sId, oTemp.ID, true);
 			}
 			return -1;
 		}
 
 		public int CompareID( string sID )
 		{
-			int iTemp = String.Compare(m_sId, sID, true);
 			return String.Compare(m_sId, sID, true);
 		}
 

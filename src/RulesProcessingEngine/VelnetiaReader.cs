@@ -250,7 +250,7 @@ namespace RulesProcessingEngine
         // set the XMLNodeWrapper to the type of object we're working with here
         XMLNodeWrapper oWrapper = new XMLNodeWrapper(oNode);
 
-        oAction = new Action(sAssigneeType, sMatch, (IVariableObject)oWrapper, eType, sActionId);
+        oAction = new Action(sAssigneeType, sMatch, oWrapper, eType, sActionId);
       }
 
       return oAction;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Data;
 
 namespace Velnetia.Rules
 {
@@ -84,11 +83,6 @@ namespace Velnetia.Rules
 			
 			m_oVarEngine.Add(oVar);
 			if(VariableAdded != null) VariableAdded(oVar);					
-			if(oVar is VariableDataset)
-			{
-				VariableDataset oVd = oVar as VariableDataset;
-				DataSet oDataset = oVar.ObjectValue as DataSet;											
-			}			
 		} //End of AddVariable(Variable) method
 		/// <summary>Number of Variable in the RulesEngine collection.
 		/// </summary>
@@ -541,7 +535,7 @@ namespace Velnetia.Rules
 		/// <param name="sVarID"></param>
 		private void CheckTrigger(string sVarID)
 		{
-			Trigger oTrigger = (Trigger) m_oTriggers[sVarID];
+			Trigger oTrigger = m_oTriggers[sVarID];
 			if(oTrigger != null)
 			{
 				this.RunRule(oTrigger.RuleID);

@@ -538,7 +538,6 @@ namespace Velnetia.Rules
 
 		public int CompareID( string sID )
 		{
-			int n = string.Compare(m_sId, sID, true );
 			return String.Compare( m_sId, sID, true );
 		}
 		#endregion
