@@ -26,7 +26,7 @@ namespace RulesProcessingEngine
 		public event VariableChangingDelegate VariableChanging;
 
 		//A delegate type for hooking up change notifications.
-		public delegate void VariableChangedDelegate( Variable oOVar );
+		public delegate void VariableChangedDelegate( Variable oVar );
 		public event VariableChangedDelegate VariableChanged;
 
 		//A delegate type for hooking up change notifications.
@@ -176,8 +176,8 @@ namespace RulesProcessingEngine
 				this.VariableChanging( oVar );
 			}
 
-			string sactualID = m_oVarEngine[sTemp].ID;
-			m_oVarEngine[sTemp] = new Variable( sactualID, "" + oValue );
+			string sActualID = m_oVarEngine[sTemp].ID;
+			m_oVarEngine[sTemp] = new Variable( sActualID, "" + oValue );
 		
 			if( this.VariableChanged != null ) 
 			{
@@ -219,17 +219,17 @@ namespace RulesProcessingEngine
 					this.RuleEntered( oRule );
 				}
 			
-				bool Continue = true;
+				bool bContinue = true;
 
 				//does this have an expression.. shouldn't but can
 				if ( oRule.HasExpression )
 				{
-					Continue = false;
+					bContinue = false;
 					m_oExprMachine.Resolve( oRule.Expression, m_oVarEngine );
 				}
 				else
 				{
-					Continue = true;
+					bContinue = true;
 				}
 
 				//get action list
@@ -246,7 +246,7 @@ namespace RulesProcessingEngine
 					m_oExprMachine.Resolve( oAction.TargetVariable.StringValue, m_oVarEngine );
 
 					//Did we reach the result?
-					if ( m_oExprMachine.StringResult.CompareTo( strResult ) == 0 || Continue ) 
+					if ( m_oExprMachine.StringResult.CompareTo( strResult ) == 0 || bContinue ) 
 					{
 						if ( oRule[i].TypeAction == Action.ActionType.Stop )
 						{
@@ -355,16 +355,16 @@ namespace RulesProcessingEngine
 				//Ok, is Rule not added, if so then add else copy
 				if ( iIndex < 0 )
 				{
-					RuleObject m_oCurrentRule = new RuleObject();
+					RuleObject oCurrentRule = new RuleObject();
 					int upper				  = this.List.Count;		
 					int lower				  = -1 ;
 
 					while (upper - lower > 1) 
 					{   
 						int mid = (lower + upper) / 2;   
-						m_oCurrentRule = ( RuleObject )this.List[mid];
+						oCurrentRule = ( RuleObject )this.List[mid];
 						
-						if ( m_oCurrentRule.CompareTo( oRule.ID ) < 0 ) 
+						if ( oCurrentRule.CompareTo( oRule.ID ) < 0 ) 
 						{ 
 							lower = mid; 
 						}						
@@ -399,10 +399,10 @@ namespace RulesProcessingEngine
 			{
 				for( int i=0; i < oArrayList.Count; i++ )
 				{
-					object Rule = oArrayList[i];
-					if ( Rule is RuleObject )
+					object oRule = oArrayList[i];
+					if ( oRule is RuleObject )
 					{
-						Add( (RuleObject)Rule );
+						Add( (RuleObject)oRule );
 					}
 				}
 			}
@@ -577,10 +577,10 @@ namespace RulesProcessingEngine
 				}
 
 				//initialize the return value
-				RuleObject sReturnVal = new RuleObject();
+				RuleObject oReturnVal = new RuleObject();
 			
 				//temp variable to store the current object
-				RuleObject m_oCurrentIndex = new RuleObject();
+				RuleObject oCurrentRule = new RuleObject();
 
 				//set first vals
 				int upper		 = List.Count;		
@@ -589,9 +589,9 @@ namespace RulesProcessingEngine
 				while (upper - lower > 1) 
 				{   
 					int mid = (lower + upper) / 2;   
-					m_oCurrentIndex = (RuleObject)List[mid];
+					oCurrentRule = (RuleObject)List[mid];
 
-					if ( m_oCurrentIndex.CompareTo( strTarget ) < 0 ) 
+					if ( oCurrentRule.CompareTo( strTarget ) < 0 ) 
 					{ 
 						lower = mid; 
 					}					
@@ -607,15 +607,15 @@ namespace RulesProcessingEngine
 					return null;
 				}
 
-				sReturnVal = (RuleObject)List[upper];
+				oReturnVal = (RuleObject)List[upper];
 
-				if ( sReturnVal.CompareTo( strTarget ) != 0 )
+				if ( oReturnVal.CompareTo( strTarget ) != 0 )
 				{		
 					return null;
 				}
 				else
 				{
-					return sReturnVal;
+					return oReturnVal;
 				}
 			}
 			finally
@@ -650,10 +650,10 @@ namespace RulesProcessingEngine
 				}
 
 				//initialize the return value
-				RuleObject sReturnVal = new RuleObject();
+				RuleObject oReturnVal = new RuleObject();
 			
 				//temp variable to store the current object
-				RuleObject m_oCurrentIndex = new RuleObject();
+				RuleObject oCurrentRule = new RuleObject();
 
 				//set first vals
 				int upper		 = List.Count;		
@@ -662,9 +662,9 @@ namespace RulesProcessingEngine
 				while (upper - lower > 1) 
 				{   
 					int mid = (lower + upper) / 2;   
-					m_oCurrentIndex = (RuleObject)List[mid];
+					oCurrentRule = (RuleObject)List[mid];
 
-					if ( m_oCurrentIndex.CompareTo( strTarget ) < 0 ) 
+					if ( oCurrentRule.CompareTo( strTarget ) < 0 ) 
 					{ 
 						lower = mid; 
 					}					
@@ -687,13 +687,13 @@ namespace RulesProcessingEngine
 					return -1;
 				}
 
-				sReturnVal = (RuleObject)List[upper];
+				oReturnVal = (RuleObject)List[upper];
 
-				if ( sReturnVal.CompareTo( strTarget ) > 0 )
+				if ( oReturnVal.CompareTo( strTarget ) > 0 )
 				{
 					return -1;
 				}
-				else if ( sReturnVal.CompareTo( strTarget ) == 0 )
+				else if ( oReturnVal.CompareTo( strTarget ) == 0 )
 				{
 					return upper;
 				}				

@@ -38,14 +38,14 @@ namespace RulesProcessingEngine
 
 			for ( int j=0; j < strRemovingStates.Length; j++ )
 			{
-				string RemoveState = strRemovingStates[j];
+				string strRemovingState = strRemovingStates[j];
 				found = false;
 
 				for( int i=0; i < states.Count; i++ )
 				{
 					string strTemp = states[i].ToString();
 
-					if( strTemp.CompareTo( RemoveState ) == 0 )
+					if( strTemp.CompareTo( strRemovingState ) == 0 )
 					{
 						found = true;
 						indx  = i;
@@ -68,13 +68,13 @@ namespace RulesProcessingEngine
 			char[] delimiterChars 	 = {','};
 			string[] strCheckStates = strState.Split( delimiterChars );
 
-			foreach ( string IsState in strCheckStates )
+			foreach ( string strCheckState in strCheckStates )
 			{
 				for( int i=0; i < states.Count; i++ )
 				{
 					string strTemp = states[i].ToString();
 					
-					if( strTemp.CompareTo( IsState ) == 0 )
+					if( strTemp.CompareTo( strCheckState ) == 0 )
 					{
 						blTrue = true;
 						break;

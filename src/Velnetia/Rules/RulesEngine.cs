@@ -13,7 +13,7 @@ namespace Velnetia.Rules
 		public event RuleCompleteDelegate RuleComplete;
 		public delegate void VariableChangingDelegate(Variable oVar);
 		public event VariableChangingDelegate VariableChanging;
-		public delegate void VariableChangedDelegate(Variable oOVar);
+		public delegate void VariableChangedDelegate(Variable oVar);
 		public event VariableChangedDelegate VariableChanged;
 		public delegate void VariableAddedDelegate(Variable oVar);
 		public event VariableAddedDelegate VariableAdded;
@@ -229,9 +229,9 @@ namespace Velnetia.Rules
 					// Get the parent rule to start the loop with
 					string sParentRule = sRuleID.Substring(0, iDot);
 					string sChildRule = sRuleID.Substring(iDot + 1);
-					RuleObject oParentEr = Find(sParentRule);
-					if(oParentEr != null)
-						return GetRule(oParentEr, sChildRule);
+					RuleObject oParentRule = Find(sParentRule);
+					if(oParentRule != null)
+						return GetRule(oParentRule, sChildRule);
 					else
 						throw new RuleNotFoundException(sParentRule);
 				} //End of if format ID1.ID2
@@ -249,9 +249,9 @@ namespace Velnetia.Rules
 					// Get the parent rule to start the loop with
 					string sParentRule = sRuleID.Substring(0, iDot);
 					string sChildRule = sRuleID.Substring(iDot + 1);
-					RuleObject oParentEr = oParent.GetSubRule(sParentRule);
-					if(oParentEr != null)
-						return GetRule(oParentEr, sChildRule);
+					RuleObject oParentRule = oParent.GetSubRule(sParentRule);
+					if(oParentRule != null)
+						return GetRule(oParentRule, sChildRule);
 					else
 						throw new RuleNotFoundException(sParentRule);
 				} //End of if format ID1.ID2
@@ -282,9 +282,9 @@ namespace Velnetia.Rules
 					bRuleIsExpressed = true;
 				}
 				//Loop thru the actions of the rule
-				int iVarCount = oRule.GetActionCount();
+				int iActionCount = oRule.GetActionCount();
 				string sOldVar = m_oExprMachine.StringResult;
-				for (int i = 0; i < iVarCount; i++)
+				for (int i = 0; i < iActionCount; i++)
 				{
 					Action oAction = oRule[i];
 
@@ -434,8 +434,8 @@ namespace Velnetia.Rules
 		{
 			//Build tokens from expression to get each var id
 			ArrayList arrTokens = new ArrayList();
-			char[] delimiterss = new char[]{' '};
-			string[] aTokens = sExpr.Split(delimiterss);
+			char[] delimiters = new char[]{' '};
+			string[] aTokens = sExpr.Split(delimiters);
 			for (int i = 0; i < aTokens.Length; i++)
 			{
 				//Determine if this token is a defined variable

@@ -90,8 +90,8 @@ namespace Velnetia.Rules
 			}
 			else if(obj is Trigger)
 			{
-				Trigger tag = (Trigger)obj;
-				return String.Compare(m_sVarID, tag.VariableID, true);
+				Trigger oTrigger = (Trigger)obj;
+				return String.Compare(m_sVarID, oTrigger.VariableID, true);
 			}
 			else
 				return -1;

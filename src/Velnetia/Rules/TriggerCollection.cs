@@ -289,9 +289,9 @@ namespace Velnetia.Rules
 					return null;
 				if (List.Count == 1)
 				{
-					Trigger oSet = (Trigger)List[0];
-					if (oSet.CompareTo(strTarget)==0)
-						return oSet;
+					Trigger oOnly = (Trigger)List[0];
+					if (oOnly.CompareTo(strTarget)==0)
+						return oOnly;
 					else
 						return null;
 				}
@@ -358,8 +358,8 @@ namespace Velnetia.Rules
 				// -1.
 				if (List.Count == 1)
 				{
-					Trigger oSet = (Trigger)List[0];
-					if (oSet.CompareTo(strTarget)==0)
+					Trigger oOnly = (Trigger)List[0];
+					if (oOnly.CompareTo(strTarget)==0)
 						return 0;
 					else
 						return -1;
